@@ -20,7 +20,6 @@ namespace UnityEngine
 
         public static void Destroy(Object o)
         {
-            if (o is Component c) { c.destroyed = true; c.gameObject.components.Remove(c); return; }
             GameObject go = (GameObject)o;
             go.transform.SetParent(null, true);
             foreach (Component each in go.GetComponentsInChildren<Component>(true)) each.gameObject.destroyed = each.destroyed = true;
