@@ -57,17 +57,16 @@ namespace UnityEngine
 
     public struct Color
     {
-        public float r, g, b, a;
+        public float r, g, b;
 
-        public Color(float r, float g, float b) { this.r = r; this.g = g; this.b = b; a = 1; }
+        public Color(float r, float g, float b) { this.r = r; this.g = g; this.b = b; }
 
         public static Color green => new Color(0, 1, 0);
 
         public static Color Lerp(Color from, Color to, float t)
         {
             t = Mathf.Clamp01(t);
-            return new Color(from.r + (to.r - from.r) * t, from.g + (to.g - from.g) * t, from.b + (to.b - from.b) * t)
-            { a = from.a + (to.a - from.a) * t };
+            return new Color(from.r + (to.r - from.r) * t, from.g + (to.g - from.g) * t, from.b + (to.b - from.b) * t);
         }
     }
 
