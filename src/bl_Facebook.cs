@@ -16,17 +16,19 @@ public class bl_Facebook : MonoBehaviour
     private Text m_Text;
     [SerializeField, Header("Event")]
     private OnLogin m_OnLogin = new OnLogin();
+    private static bl_Facebook Instance;
     #endregion
 
     void OnEnable()
     {
         // Keeps a single instance across scene loads. A duplicate destroys its own GameObject
         // before logging in.
-        if (FindObjectOfType<bl_Facebook>() != null && FindObjectOfType<bl_Facebook>() != this)
+        if (Instance != null && Instance != this)
         {
             Destroy(this.gameObject);
             return;
         }
+        Instance = this;
 
         DontDestroyOnLoad(this.gameObject);
 

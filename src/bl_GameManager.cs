@@ -267,12 +267,12 @@ public class bl_GameManager : MonoBehaviour {
         WWWForm wf = new WWWForm();
         wf.AddField("name", name);
         wf.AddField("FacebookID", id);
-        wf.AddField("score", CurrentScore);
+        wf.AddField("score", CurrentBestScore);
         WWW w = new WWW(RankingUrl, wf);
         yield return w;
         if(w.error == null)
         {
-            BestRankingScore = CurrentScore;
+            BestRankingScore = CurrentBestScore;
             Debug.Log("Save Score");
         }
         else

@@ -114,7 +114,7 @@ public class bl_Player : MonoBehaviour {
     void Rotate()
     {
         Vector3 dir = (isRight) ? -Vector3.forward : Vector3.right;
-        RotateObject.Rotate((dir * 12.8f), Space.World);
+        RotateObject.Rotate((dir * 12.8f * 60 * Time.deltaTime), Space.World); //12.8 degrees a frame at 60 frames a second
     }
 
     /// <summary>

@@ -29,6 +29,7 @@ public class bl_Ranking : MonoBehaviour {
 
     void Update()
     {
+        if (LoadingCircle == false) return;
         //Circle loading animation
         if (isLoading)
         {

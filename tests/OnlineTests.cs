@@ -49,7 +49,7 @@ public class OnlineTests : SceneTest
     }
 
     [Fact]
-    public void GameOverPostsTheScoreOfALoggedInPlayerWithEnoughPoints()
+    public void GameOverPostsTheBestScoreOfALoggedInPlayerWithEnoughPoints()
     {
         Launch();
         Scene.PlayGame(3);
@@ -61,7 +61,7 @@ public class OnlineTests : SceneTest
         Assert.Equal("none", Post("Count", "10"));
         Scene.PlayGame(1);
         Frames(1);
-        Assert.Equal("Bea,1,9|", Post("Count", "10"));
+        Assert.Equal("Bea,3,9|", Post("Count", "10"));
     }
 
     [Fact]
