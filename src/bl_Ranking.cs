@@ -59,7 +59,7 @@ public class bl_Ranking : MonoBehaviour {
                     if (!string.IsNullOrEmpty(s))
                     {
                         string[] info = s.Split(","[0]);
-                        GameObject rui = Instantiate(UIPrefab) as GameObject;
+                        GameObject rui = Instantiate(UIPrefab);
                         rui.GetComponent<bl_RankingUI>().SetInfo(info);
                         rui.transform.SetParent(Panel, false);
                         cache.Add(rui);

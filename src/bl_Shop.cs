@@ -62,7 +62,7 @@ public class bl_Shop : MonoBehaviour {
         GameObject go = null;
         for (int i = 0; i < m_ShopItems.Count; i++)
         {
-            go = Instantiate(ItemUIPrefab) as GameObject;
+            go = Instantiate(ItemUIPrefab);
             go.GetComponent<bl_ShopItemUI>().SetInfo(m_ShopItems[i], i, this);
             cacheShopItemsUI.Add(go.GetComponent<bl_ShopItemUI>());
             go.transform.SetParent(ListPanel, false);
@@ -73,7 +73,7 @@ public class bl_Shop : MonoBehaviour {
     {
         for (int i = 0; i < 10; i++) //the amount of pool is 10
         {
-            GameObject go = Instantiate(FloatingTextPrefab) as GameObject;
+            GameObject go = Instantiate(FloatingTextPrefab);
             go.transform.SetParent(FloatingTextPanel , false);
             FloatingTextPool.Add(go.GetComponent<bl_FloatingText>());
             go.SetActive(false);

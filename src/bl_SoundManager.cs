@@ -34,7 +34,7 @@ public class bl_SoundManager : MonoBehaviour
         GameObject go = null;
         for (int i = 0; i < MaxAudios; i++)
         {
-            go = Instantiate(SourcePrefab) as GameObject;
+            go = Instantiate(SourcePrefab);
             // The pool parent is created on first use.
             go.transform.parent = PoolParent;
             PoolAudio.Add(go.GetComponent<AudioSource>());

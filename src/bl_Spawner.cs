@@ -63,7 +63,7 @@ public class bl_Spawner : MonoBehaviour
         GameObject go = null;
         for(int i = 0; i < MaxCubes; i++)
         {
-            go = Instantiate(CubePrefab, CurrentPosition, Quaternion.identity) as GameObject;
+            go = Instantiate(CubePrefab, CurrentPosition, Quaternion.identity);
 
             // An overlap with LimitMask within half-extents 1 means the path is at a boundary, so
             // the next 3 steps are forced away from it.
