@@ -307,8 +307,7 @@ public class bl_GameManager : MonoBehaviour {
             }
             else
             {
-                int rs = int.Parse(w.text);
-                BestRankingScore = rs;
+                BestRankingScore = int.Parse(w.text);
             }
         }
         else
@@ -337,7 +336,7 @@ public class bl_GameManager : MonoBehaviour {
     {
         CurrentBestScore = PlayerPrefs.GetInt(BestScoreKey, 0);
         PlayTimes = PlayerPrefs.GetInt(PlayTimesKey, 0);
-        AudioEnable = PlayerPrefs.GetInt(AudioEnableKey, 1)== 1 ? true : false;
+        AudioEnable = PlayerPrefs.GetInt(AudioEnableKey, 1) == 1;
         AudioListener.volume = AudioEnable ? 1 : 0;
         AudioImage.sprite = AudioEnable ? AudioEnableSprite : AudioDisableSprite;
     }

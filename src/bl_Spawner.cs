@@ -168,7 +168,7 @@ public class bl_Spawner : MonoBehaviour
         else
         {
             // Otherwise each direction has an even chance.
-            isRight = UnityEngine.Random.Range(0, 2) == 1 ? true : false;
+            isRight = UnityEngine.Random.Range(0, 2) == 1;
         }
         
 
