@@ -110,11 +110,11 @@ public class bl_Camera : MonoBehaviour
         isReseting = false;
     }
 
-    IEnumerator ResetPositionShop(bool toHelp)
+    IEnumerator ResetPositionShop(bool toShop)
     {
         isReseting = true;
         ContentRoot.SetActive(false);
-        if (!toHelp)
+        if (!toShop)
         {
             while (Vector3.Distance(m_Transform.position, DefaultPosition) > 0.1f)
             {
