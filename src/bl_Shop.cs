@@ -156,7 +156,7 @@ public class bl_Shop : MonoBehaviour {
     {
         for (int i = 0; i < cacheShopItemsUI.Count; i++)
         {
-            cacheShopItemsUI[i].isSelected = true;
+            cacheShopItemsUI[i].isSelectable = true;
         }
     }
 

@@ -37,7 +37,7 @@ public class bl_ShopItemUI : MonoBehaviour {
             m_Shop.DeseledAllItems();
             // Runs after DeseledAllItems, so this button ends non-interactable whatever that call
             // set.
-            isSelected = false;
+            isSelectable = false;
         }
         else if (m_Shop.GetGems >= cacheInfo.GemPrice)
         {
@@ -56,5 +56,5 @@ public class bl_ShopItemUI : MonoBehaviour {
     /// <summary>
     /// Write-only: false disables the button.
     /// </summary>
-    public bool isSelected { set { SelectButton.interactable = value; } }
+    public bool isSelectable { set { SelectButton.interactable = value; } }
 }
